@@ -583,6 +583,9 @@ namespace PhaseIt
 					}
 				}
 				
+				// unlink the category's entries; their icons stay on the canvas
+				foreach (ProjectPDFEntry pdfEntry in category.LinksToPdfEntries.ToList())
+					this.DeleteEntryLink(this.entriesOnCanvas[pdfEntry]);
 				this.CategoryUnsubscribe(category, category);
 				this.categoriesOnCanvas.Remove(category);
 				this.canvasConcept.Children.Remove(categoryNode);

@@ -80,7 +80,7 @@ namespace PhaseIt
 		public void DeserializeProject(string filePath)
 		{
 			using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
-				this.ProjectData = (Project)new BinaryFormatter().Deserialize(stream);
+				this.ProjectData = (Project)new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
 			if (this.OnDeserializeProject != null)
 				this.OnDeserializeProject.Invoke(this, null);
 

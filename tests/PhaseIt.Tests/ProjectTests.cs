@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using Xunit;
@@ -30,7 +31,7 @@ namespace PhaseIt.Tests
             {
                 new BinaryFormatter().Serialize(stream, project);
                 stream.Position = 0;
-                loaded = (Project)new BinaryFormatter().Deserialize(stream);
+                loaded = (Project)new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
             }
 
             Assert.Equal(1, changes);
@@ -44,6 +45,14 @@ namespace PhaseIt.Tests
             Assert.Equal(new Point(10, 20), loaded.ProjectPDFs[1].CanvasIconPosition);
             Assert.Same(loadedChild, loaded.ProjectPDFs[0].ParentCategory);
             Assert.Same(loaded.ProjectPDFs[0], Assert.Single(loadedChild.LinksToPdfEntries));
+
+            // a file that holds other types than a project's is refused before any of them is built
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, new List<string> { "a.pdf" });
+                stream.Position = 0;
+                Assert.Throws<SerializationException>(() => new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream));
+            }
         }
 
         [Fact]

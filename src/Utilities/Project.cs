@@ -114,7 +114,7 @@ public class Project
 
    } // ChangeEntryAuthors()
 
-   public void ChangeEntryAuthors(ProjectPDFEntry pdfEntry, int year)
+   public void ChangeEntryPublishingYear(ProjectPDFEntry pdfEntry, int year)
    {
       foreach (ProjectPDFEntry pdf in ProjectPDFs)
       {
@@ -122,7 +122,7 @@ public class Project
             pdf.ChangePublishingYear(year);
       }
 
-   } // ChangeEntryAuthors()
+   } // ChangeEntryPublishingYear()
 
    // Selecting a method locates a file (during the add PDF method).
    public void ChangeProjectFolderPath(string folderPath)

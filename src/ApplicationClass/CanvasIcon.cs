@@ -151,7 +151,7 @@ namespace PhaseIt
                 iconPosition.X + (childIcon.Delta.X),
                 iconPosition.Y + (childIcon.Delta.Y));
             // move Delta if parent restricts movement past 0
-            Delta.X = DataInstance.CanvasIconPosition.X - iconPosition.X; ;
+            Delta.X = DataInstance.CanvasIconPosition.X - iconPosition.X;
             Delta.Y = DataInstance.CanvasIconPosition.Y - iconPosition.Y;
 
             if (OnIsMoved != null)

@@ -498,8 +498,7 @@ namespace PhaseIt
 		private void InitializeNodes()
 		{
 			// Draw all category nodes
-			Category cat = this.MainWindow.ProjectData.ProjectCategory;
-			this.CreateCategoryNodes(cat, null, 0, null, null);
+			this.CreateCategoryNodes(this.MainWindow.ProjectData.ProjectCategory, null, 0, null, null);
 		}
 
 		private void CreateCategoryNodes(Category startCategory, Category parentCategory, int currentDepth, Line endingConnector, List<CategoryNode> parentsParents)
@@ -673,11 +672,9 @@ namespace PhaseIt
 		private void AddPdfToCategory()
 		{
 			// Go through all drawn categories and add all pdfs to the links of that category (to the pdfEntry list)
-			CategoryNode categoryNode;
 			foreach (Category category in this.categoriesOnCanvas.Keys)
 			{
-				categoryNode = this.categoriesOnCanvas[category];
-				categoryNode.AddLinkToEntry(this.ghostLink);
+				this.categoriesOnCanvas[category].AddLinkToEntry(this.ghostLink);
 			}
 		}
 

@@ -168,9 +168,7 @@ public partial class PageStart : Page
    private string[] CheckForProjectFiles(string directoryPath)
    {
       // Find project files.
-      string[] resultsFiles = Directory.GetFiles(directoryPath, "*.phi"); // search criteria with .phi
-
-      return resultsFiles;
+      return Directory.GetFiles(directoryPath, "*.phi"); // search criteria with .phi
 
    } // CheckForProjectFiles()
 
@@ -178,8 +176,7 @@ public partial class PageStart : Page
    private string ChooseFromExistingProjects(int id, string[] projects)
    {
       // Get file path of matching project id.
-      string chosenProject = projects[id];
-      return chosenProject;
+      return projects[id];
 
    } // ChooseFromExistingProjects()
 

@@ -75,15 +75,13 @@ public class Project
    public List<string> CheckFileConsistency()
    {
       List<string> missingFiles = null;
-      string inconsistency = "";
       foreach (ProjectPDFEntry pdfEntry in ProjectPDFs)
       {
          if (!pdfEntry.PDFFileExists())
          {
-            inconsistency = pdfEntry.ToString() + " has been removed or renamed.";
             if (missingFiles == null)
                missingFiles = new List<string>();
-            missingFiles.Add(inconsistency);
+            missingFiles.Add(pdfEntry.ToString() + " has been removed or renamed.");
          }
       }
 
